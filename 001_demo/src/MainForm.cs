@@ -258,6 +258,29 @@ namespace demo
 			Application.Run(new MainForm());
 		}
 
+		private void runDemoButton_Click(object sender, System.EventArgs e)
+		{
+			SHDocVw.InternetExplorer ie = new SHDocVw.InternetExplorer();
+			ie.Visible = ieVisibleCheckBox.Checked;
+
+			IEHTTPAnalyzerV4.HTTPAnalyzerAddOn addon = new IEHTTPAnalyzerV4.HTTPAnalyzerAddOn();
+			addon.OnNewEntry += new IEHTTPAnalyzerV4.ILogEvents_OnNewEntryEventHandler(LogOnNewEntry);
+			addon.OnUpdateEntry += new IEHTTPAnalyzerV4.ILogEvents_OnUpdateEntryEventHandler(LogOnUpdateEntry);
+			addon.AttachIE(ie);
+			addon.ShowAddonBar(addonVisibleCheckBox.Checked);
+
+			addon.Start();
+			AddLogLine("Navigate to " + urlTextBox.Text);
+			if (!addon.NavigateAndWait(urlTextBox.Text, -1))
+			{
+				AddLogLine("NavigateAndWait returned false");
+			}
+			addon.Stop();
+
+			LogInfo(addon.Log);
+			ie.Quit();
+		}
+
 		
         private void AddLogLine(string line)
         {

@@ -102,4 +102,13 @@ public class HTTPAnalyzerAddOnClass : IHTTPAnalyzerAddOn, HTTPAnalyzerAddOn, ILo
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
     [DispId(308)]
     public virtual extern void DeleteAllCookies();
+
+    [DispId(309)]
+    public virtual extern HTTPAnalyzer.ILog Log { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+    [method: System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+    public virtual extern event ILogEvents_OnNewEntryEventHandler OnNewEntry;
+
+    [method: System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
+    public virtual extern event ILogEvents_OnUpdateEntryEventHandler OnUpdateEntry;
 }

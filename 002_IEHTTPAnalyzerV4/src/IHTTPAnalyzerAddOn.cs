@@ -77,4 +77,6 @@ public interface IHTTPAnalyzerAddOn : HTTPAnalyzer.IHTTPAnalyzer
     [MethodImpl(MethodImplOptions.InternalCall)]
     [DispId(308)]
     new void DeleteAllCookies();
+    [DispId(309)]
+    new HTTPAnalyzer.ILog Log { [MethodImpl(MethodImplOptions.InternalCall)][return: MarshalAs(UnmanagedType.Interface)] get; }
 }
