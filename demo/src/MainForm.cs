@@ -20,7 +20,7 @@ namespace demo
 		private System.Windows.Forms.Button runDemoButton;
 		private System.Windows.Forms.TextBox urlTextBox;
 		private System.Windows.Forms.TextBox eventTextBox;
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label eventLabel;
 		private System.Windows.Forms.TabControl mainTabControl;
 		private System.Windows.Forms.TabPage urlTabPage;
 		private System.Windows.Forms.TabPage webpageTabPage;
@@ -69,7 +69,7 @@ namespace demo
             this.runDemoButton = new System.Windows.Forms.Button();
             this.urlTextBox = new System.Windows.Forms.TextBox();
             this.eventTextBox = new System.Windows.Forms.TextBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.eventLabel = new System.Windows.Forms.Label();
             this.mainTabControl = new System.Windows.Forms.TabControl();
             this.urlTabPage = new System.Windows.Forms.TabPage();
             this.infoTextBox = new System.Windows.Forms.TextBox();
@@ -112,14 +112,14 @@ namespace demo
             this.eventTextBox.TabIndex = 4;
             this.eventTextBox.WordWrap = false;
             // 
-            // label1
+            // eventLabel
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(6, 297);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(71, 12);
-            this.label1.TabIndex = 5;
-            this.label1.Text = "Log Events:";
+            this.eventLabel.AutoSize = true;
+            this.eventLabel.Location = new System.Drawing.Point(6, 297);
+            this.eventLabel.Name = "eventLabel";
+            this.eventLabel.Size = new System.Drawing.Size(71, 12);
+            this.eventLabel.TabIndex = 5;
+            this.eventLabel.Text = "Log Events:";
             // 
             // mainTabControl
             // 
@@ -227,7 +227,7 @@ namespace demo
             this.Controls.Add(this.addonVisibleCheckBox);
             this.Controls.Add(this.ieVisibleCheckBox);
             this.Controls.Add(this.mainTabControl);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.eventLabel);
             this.Controls.Add(this.eventTextBox);
             this.Controls.Add(this.urlTextBox);
             this.Controls.Add(this.runDemoButton);
