@@ -14,14 +14,14 @@ public sealed class ILogEvents_SinkHelper : HTTPAnalyzer.ILogEvents
     {
     }
 
-    public void OnNewEntry(HTTPAnalyzer.ILogEntry a, ref bool b)
+    public void OnNewEntry(HTTPAnalyzer.ILogEntry Entry, ref bool DiscardIt)
     {
         // Without a handler the call does nothing, so DiscardIt goes back to the add-on exactly as
         // it arrived.
-        m_OnNewEntryDelegate?.Invoke(a, ref b);
+        m_OnNewEntryDelegate?.Invoke(Entry, ref DiscardIt);
     }
-    public void OnUpdateEntry(HTTPAnalyzer.ILogEntry a)
+    public void OnUpdateEntry(HTTPAnalyzer.ILogEntry Entry)
     {
-        m_OnUpdateEntryDelegate?.Invoke(a);
+        m_OnUpdateEntryDelegate?.Invoke(Entry);
     }
 }
